@@ -43,9 +43,10 @@ public class spawn : MonoBehaviour
 
         if (spawnCooldown < Time.time)
         {
-            // The bound is rerolled on every iteration and Range excludes its max, so a wave has
-            // between 1 and spawnMax-1 enemies, usually fewer than a single roll would give.
-            for(int i = 0; i < Random.Range(1, spawnMax); i++)
+            // The wave's size is drawn once, and Range excludes its max, so a wave has between
+            // spawnMin and spawnMax-1 enemies.
+            int count = Random.Range(spawnMin, spawnMax);
+            for(int i = 0; i < count; i++)
             {
                 // Places enemies uniformly in a square of side spawnZone centered on the base, at
                 // height 2.
