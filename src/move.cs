@@ -89,8 +89,7 @@ public class move : MonoBehaviour
 
         kill.text = killed  +"/"+ win;
 
-        // Uses an exact match, so a kill count that jumps past win never triggers the win screen.
-        if (killed == win)
+        if (killed >= win)
         {
             Time.timeScale = 0f;
             text.text = "YOU WIN\nPresse Enter to restart";
