@@ -1,7 +1,6 @@
 // The start: does the engine's part and no more. It builds the scene in code, then reads lines
 // of "FRAMES WORD..." and prints one status line after each.
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
@@ -120,10 +119,8 @@ public static class arena
         var p = player.transform.position;
         return $"time={Time.time:0.00} pos=({p.x:0.00}, {p.y:0.00}, {p.z:0.00}) yaw={player.transform.eulerAngles.y:0.#} "
             + $"hp={player.hp:0.00} life={player.life.value:0.00} dark={player.damageMat.GetFloat("_dark"):0.00} kills={player.kill.text} "
-            + $"enemies={Live<enemy>().Count} bullets={Live<bullet>().Count} base={basis.destroy:0.#} wave={basis.nextWave.value:0.00} "
+            + $"enemies={Engine.Live<enemy>().Count} bullets={Engine.Live<bullet>().Count} base={basis.destroy:0.#} wave={basis.nextWave.value:0.00} "
             + $"border={player.boderSize:0.00} reload={player.reload.value:0.00} ult={player.ultReload.value:0.00} "
             + $"heal={(heal.activeSelf ? "on" : "off")} cursor={Cursor.lockState} fps={fps.text} message={player.text.text?.Replace("\n", "\\n")}";
     }
-
-    public static List<T> Live<T>() where T : Component => Engine.all.Where(g => g.activeSelf).Select(g => g.GetComponent<T>()).Where(c => c).ToList();
 }

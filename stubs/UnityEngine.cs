@@ -262,7 +262,7 @@ public static class Engine
         }
     }
 
-    static List<T> Live<T>() => all.Where(g => g.activeSelf).SelectMany(g => g.comps.OfType<T>()).ToList();
+    public static List<T> Live<T>() => all.Where(g => g.activeSelf).SelectMany(g => g.comps.OfType<T>()).ToList();
 
     static void Remove(GameObject go)
     {

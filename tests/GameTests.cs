@@ -16,7 +16,7 @@ public class GameTests
         float time = Time.time;
         arena.Run("10 Fire");
         Assert.Equal(time, Time.time);
-        Assert.Empty(arena.Live<bullet>());
+        Assert.Empty(Engine.Live<bullet>());
         arena.Run("1 Play");
         Assert.True(Time.time > time);
         Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
@@ -56,14 +56,14 @@ public class GameTests
     {
         arena.Run("1 Play");
         arena.Run("100 Fire");
-        Assert.Single(arena.Live<bullet>());
+        Assert.Single(Engine.Live<bullet>());
         Assert.Equal(0.4f, arena.player.reload.value, 2);
         arena.Run("60");
-        Assert.Empty(arena.Live<bullet>());
+        Assert.Empty(Engine.Live<bullet>());
         var foe = Foe(10);
         arena.Run("150 Fire");
         Assert.Equal(70, foe.hp);
-        Assert.Empty(arena.Live<bullet>());
+        Assert.Empty(Engine.Live<bullet>());
     }
 
     [Fact]
@@ -89,7 +89,7 @@ public class GameTests
         arena.Run("1 Play");
         arena.Run("505");
         arena.basis.gameObject.SetActive(false);
-        var foes = arena.Live<enemy>();
+        var foes = Engine.Live<enemy>();
         Assert.All(foes, e => Assert.Same(player.transform, e.player));
         Assert.All(foes, e => Assert.InRange(e.transform.position.z, 34, 46));
         foes[0].hp = 50;
@@ -103,7 +103,7 @@ public class GameTests
         Assert.Equal("1/10", player.kill.text);
         arena.Run("600");
         Assert.DoesNotContain(explosion, Engine.all);
-        Assert.Empty(arena.Live<enemy>());
+        Assert.Empty(Engine.Live<enemy>());
         Assert.Equal(100 - 20 * (foes.Count - 1), player.hp, 3);
         Assert.True(player.GetComponent<AudioSource>().played);
     }
@@ -120,7 +120,7 @@ public class GameTests
         Assert.False(arena.basis.gameObject.activeSelf);
         Assert.Single(Engine.all.Except(before));
         arena.Run("500");
-        Assert.Empty(arena.Live<enemy>());
+        Assert.Empty(Engine.Live<enemy>());
     }
 
     [Fact]
@@ -201,7 +201,7 @@ public class GameTests
         for (int wave = 0; wave < 2; wave++)
         {
             arena.Run("505");
-            var foes = arena.Live<enemy>();
+            var foes = Engine.Live<enemy>();
             Assert.Equal(3, foes.Count);
             foes.ForEach(e => e.gameObject.SetActive(false));
         }
