@@ -10,7 +10,7 @@ public class move : MonoBehaviour
     public float hp = 100f;
     public int killed = 0;
     
-    public float healAmmount = 0.02f;
+    public float healAmmount = 1f;
     public int maxHp = 100;
 
     public float cooldown = 5f;
@@ -155,14 +155,12 @@ public class move : MonoBehaviour
         // center.
         if( Vector3.Distance(transform.position, border.position )> boderSize/2)
         {
-            // Damage and healing are applied per frame, not per second, so their rates depend on
-            // frame rate.
-            hp -= 0.1f;
+            hp -= 5f * Time.deltaTime;
         }
 
         if(hp < maxHp)
         {
-            hp += healAmmount;
+            hp += healAmmount * Time.deltaTime;
             // Darkens the damage overlay in proportion to missing health.
             damageMat.SetFloat("_dark", 1 - hp / maxHp);
         }
