@@ -46,7 +46,7 @@ public class enemy : MonoBehaviour
         if (hp <= 0)
         {
             // The explosion object is destroyed one second after it spawns.
-            Destroy(((Transform)Instantiate(explosion, transform.position, transform.rotation)).gameObject,1);
+            Destroy(Instantiate(explosion, transform.position, transform.rotation).gameObject,1);
             // Reads player here, so an enemy that dies with no player assigned throws at this
             // line.
             player.GetComponent<move>().killed += 1;

@@ -28,7 +28,7 @@ public class spawn : MonoBehaviour
         if(destroy <= 0)
         {
             // The explosion is placed 8 units below the base's pivot.
-            Destroy(((Transform)Instantiate(explosion, transform.position - new Vector3(0,8,0), transform.rotation)).gameObject,1);
+            Destroy(Instantiate(explosion, transform.position - new Vector3(0,8,0), transform.rotation).gameObject,1);
             
             // The base is deactivated, so it stops spawning and never regenerates.
             gameObject.SetActive(false);           
@@ -50,7 +50,7 @@ public class spawn : MonoBehaviour
             {
                 // Places enemies uniformly in a square of side spawnZone centered on the base, at
                 // height 2.
-                Transform spawned =  (Transform)Instantiate(ennemy, new Vector3(Random.value * spawnZone - spawnZone/2 + transform.position.x,2, Random.value * spawnZone - spawnZone/2 + transform.position.z), transform.rotation);
+                Transform spawned = Instantiate(ennemy, new Vector3(Random.value * spawnZone - spawnZone/2 + transform.position.x,2, Random.value * spawnZone - spawnZone/2 + transform.position.z), transform.rotation);
                 spawned.GetComponent<enemy>().player = player;
             }
             spawnCooldown = Time.time + spawnTime;
